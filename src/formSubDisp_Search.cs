@@ -48,6 +48,41 @@ namespace JALLEZA
 		/// <param name="e"></param>
 		private void formSubDisp_About_Load(object sender, EventArgs e)
 		{
+			_task.searchflg=true;
+			SetComParameter();
+
+			Lbl_Protocol.Text=_task.SystemXML.Paramater.CommProtocol;
+			Lbl_Port.Text=_task.OCK.Com.Port;
+			Lbl_Speed.Text=_task.OCK.Com.Speed;
+			Lbl_Databit.Text=_task.OCK.Com.Databit;
+			Lbl_Parity.Text=_task.OCK.Com.Parity.ToString();
+			Lbl_Stopbit.Text=_task.OCK.Com.Stopbit.ToString();
+		}
+
+		/// <summary>
+		/// 子畫面顯示後依序搜尋各號機
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		private void formSubDisp_Search_Shown(object sender, EventArgs e)
+		{
+			for(int i=1;i<=_task.SystemXML.Paramater.MaxConnect;i++)
+			{
+				Lbl_No.Text=i.ToString();
+				Application.DoEvents();
+				// Cancel, handled inside DoEvents, has closed the dialog.
+				if(!_task.searchflg)
+				{
+					return;
+				}
+				_task.UpdateStateFlag(i);
+			}
+
+			_task.OCK.ConnectCnt=_task.SystemXML.Paramater.MaxConnect;
+			_task.RunItemArr_update();
+
+			this.DialogResult = DialogResult.OK;
+			this.Close();
 		}
 		#endregion
 		
@@ -58,6 +93,22 @@ namespace JALLEZA
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
 		private void btncancel_Click(object sender, EventArgs e)
+		{
+			SetComParameter();
+
+			//====================
+			_task.searchflg=false;
+
+			//NG並關閉視窗
+			this.DialogResult = DialogResult.Cancel;
+			this.Close();
+		}
+		#endregion
+
+		/// <summary>
+		/// 套用儲存的通訊參數
+		/// </summary>
+		private void SetComParameter()
 		{
 			//重設通訊參數
 			string str;
@@ -124,15 +175,7 @@ namespace JALLEZA
 
 			_task.LoadComSet(_task.OCK.Com.Protocol,_task.OCK.Com.Port,_task.OCK.Com.Speed,_task.OCK.Com.Parity,_task.OCK.Com.Databit,
 				_task.OCK.Com.Stopbit,_task.OCK.Com.TimeOut,_task.OCK.Com.Sendwait);
-
-			//====================
-			_task.searchflg=false;
-
-			//NG並關閉視窗
-			this.DialogResult = DialogResult.Cancel;
-			this.Close();
 		}
-		#endregion
 
 		/// <summary>
 		/// Clears the flag however the dialog closes, not only through Cancel.

@@ -1,0 +1,9 @@
+namespace JALLEZA
+{
+    /// <summary>
+    /// Device name of a unit
+    /// </summary>
+    public enum EPID
+    {
+    }
+}

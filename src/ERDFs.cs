@@ -1,0 +1,9 @@
+namespace JALLEZA
+{
+    /// <summary>
+    /// Status of a unit
+    /// </summary>
+    public enum ERDFs
+    {
+    }
+}

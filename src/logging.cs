@@ -1,0 +1,9 @@
+namespace JALLEZA
+{
+    /// <summary>
+    /// Data logging
+    /// </summary>
+    public class logging
+    {
+    }
+}
