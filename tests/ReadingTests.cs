@@ -103,17 +103,18 @@ namespace JALLEZA
         public void ThreadRegularReading_ReadsTheConnectedUnitsOnly()
         {
             TaskMgr task = TaskMgrTests.NewTask();
-            task.UpdateStateFlag(2);
+            task.DataConnect[2] = true;
             task.OCK.ConnectCnt = 31;
             task.RunItemArr_update();
             Assert.Equal(new short[] { 2 }, task.RunItemArr);
 
             task.ThreadRegularReadingStart();
             DateTime limit = DateTime.Now.AddSeconds(10);
-            while (task.DataRD[Common.GetDicKey(2, 12)] != 15 && DateTime.Now < limit)
+            while (task.Mon1_StateFlag[2].IntData != 1 && DateTime.Now < limit)
                 Thread.Sleep(10);
             task.ThreadRegularReadingEnd();
 
+            Assert.Equal(1, task.Mon1_StateFlag[2].IntData);
             Assert.Equal(998, task.DataRD[Common.GetDicKey(2, 6)]);
             Assert.Equal(15, task.DataRD[Common.GetDicKey(2, 12)]);
             Assert.Equal(0, task.DataRD[Common.GetDicKey(1, 6)]);
