@@ -65,16 +65,16 @@ namespace JALLEZA
             string szAddr = _task.GetEqAddr(nEqNo);
             string szItem = string.Format("{0:X4}", nCf);
             TaskMgr.ProtocolParameter prm = _task.OCK.Protcol;
+            // Modbus fields as hex text: address, function, item, data count
+            string szHex = szAddr + prm.ReadCode + szItem + prm.Datanum;
 
             switch (_task.THTCom.SelectProtocol)
             {
                 case 0:     // STX, address, sub code, read code, item, ETX
                     return API.ConvByteToString(0x02) + szAddr + prm.SubCode + prm.ReadCode + szItem + API.ConvByteToString(0x03);
-                case 2:     // ':', address, function, item, data count, LRC, CR LF
-                    string szBody = szAddr + prm.ReadCode + szItem + prm.Datanum;
-                    return ":" + szBody + Lrc(szBody) + "\r\n";
-                default:    // the same fields as bytes, CRC
-                    string szHex = szAddr + prm.ReadCode + szItem + prm.Datanum;
+                case 2:     // ':', the fields, LRC, CR LF
+                    return ":" + szHex + Lrc(szHex) + "\r\n";
+                default:    // the fields as bytes, CRC
                     string szBytes = new string(Enumerable.Range(0, szHex.Length / 2)
                         .Select(i => (char)Convert.ToByte(szHex.Substring(i * 2, 2), 16)).ToArray());
                     return szBytes + Crc16(szBytes);
