@@ -448,9 +448,9 @@ namespace JALLEZA
             switch (THTCom.SelectProtocol)
             {
                 case 0:
-                    // Protocol 0 looks only at the first char: empty or the byte-27 string means
-                    // no response, byte 6 means OK, byte 21 means an error reply. Anything else is
-                    // NG.
+                    // Protocol 0 looks at the first char: empty or the byte-27 string means
+                    // no response, byte 6 means OK, byte 21 with an error code means an error
+                    // reply. Anything else is NG.
                     szsub = API.Left(szRecv, 1);
                     //受信データが無い場合
                     if (szsub == "" || szsub == API.ConvByteToString(27))
@@ -467,7 +467,7 @@ namespace JALLEZA
                     }
 
                     //異常の場合
-                    if (szsub == API.ConvByteToString(21))
+                    if (szsub == API.ConvByteToString(21) && szRecv.Length > 2)
                     {
                         // The error code is the third char and must be a decimal digit;
                         // Convert.ToInt16 throws FormatException otherwise. Codes 1-5 map to
@@ -541,6 +541,11 @@ namespace JALLEZA
 
                         case "83":  //'※追加210218
                         case "86":
+                            if (szRecv.Length < 7)
+                            {
+                                wECST = Ecst._NG;
+                                break;
+                            }
                             szpid = szRecv.Substring(5, 2);
                             int nEcd;
                             // Maps the two-digit error code to its pair position in szFnde: "01"
@@ -739,6 +744,7 @@ namespace JALLEZA
             {
                 case EListType._AllRD:
                 case EListType._OnlineRD:
+                case EListType._INTRD:
                     switch (OCK.Com.Protocol)
                     {
                         case 0:
@@ -1225,8 +1231,10 @@ namespace JALLEZA
             {
                 //例外処理(ポートが無い)
                 String a = exc.Message;
-                // Only VB Err number 8012 triggers the open-and-close retry. Any other exception
-                // is caught here and leaves ComPortHandle as it was.
+                // The exception is handed to VB's Err, whose number it sets. Only Err number 8012
+                // triggers the open-and-close retry. Any other exception is caught here and leaves
+                // ComPortHandle as it was.
+                Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(exc);
                 if (Microsoft.VisualBasic.Information.Err().Number == 8012)
                 {
                     //通信ポートチェックしたかのフラグ格納
@@ -1619,6 +1627,7 @@ namespace JALLEZA
                 // Gives the clipboard time to receive the bitmap before it is read.
                 System.Threading.Thread.Sleep(100);
 
+                _printScreen?.Dispose();
                 _printScreen = null;
                 if (Clipboard.ContainsImage())
                 {
@@ -1692,9 +1701,11 @@ namespace JALLEZA
                         }
                     }
 
-                    // The copy counter restarts at 1 before each preview, and doc_PrintPage counts
-                    // copies from it.
+                    // The copy and page counters restart before the preview and before each
+                    // rendering of the document (the preview's, and the print from its window), and
+                    // doc_PrintPage counts from them.
                     _copyNumber = 1;
+                    doc.BeginPrint += (s, ev) => { _copyNumber = 1; _pageNumber = doc.PrinterSettings.FromPage; };
                     doc.PrintPage += doc_PrintPage;
 
 
@@ -1702,7 +1713,7 @@ namespace JALLEZA
                     {
                         ppDialog.Document = doc;
                         ppDialog.StartPosition = FormStartPosition.CenterScreen;
-                        ppDialog.Size = new Size(40, 60);
+                        ppDialog.Size = new Size(800, 600);
                         ppDialog.ShowIcon = false;
                         ppDialog.ShowDialog(win);
                     }

@@ -84,17 +84,15 @@ namespace JALLEZA
         }
 
         [Fact]
-        public void ReadCancel_ResetsTheUnitsItemsToTheirDefaults()
+        public void ReadCancel_ReadsTheUnitsItemsAgain()
         {
             TaskMgr task = TaskMgrTests.NewTask();
-            task.ThreadReadStart(1, task.GetItemList(EListType._AllRD));
-            WaitRead(task);
-            Assert.Equal(240, task.DataRD[Common.GetDicKey(1, 9)]);
+            task.DataRD[Common.GetDicKey(1, 9)] = 0;
             task.DataEmpty[Common.GetDicKey(1, 9)] = true;
 
             task.ReadCancel(1);
 
-            Assert.Equal(200, task.DataRD[Common.GetDicKey(1, 9)]);
+            Assert.Equal(240, task.DataRD[Common.GetDicKey(1, 9)]);
             Assert.False(task.DataEmpty[Common.GetDicKey(1, 9)]);
             Assert.Equal(EThreadState.End, task.ThreadReadState);
         }

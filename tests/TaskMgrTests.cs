@@ -167,7 +167,7 @@ namespace JALLEZA
             Assert.Equal(Enumerable.Range(1, 12), task.GetItemList(EListType._AllRD).Select(ri => (int)ri.nCom));
             Assert.Equal(Enumerable.Range(1, 6), task.GetItemList(EListType._WRITEALL).Select(ri => (int)ri.nCom));
             Assert.Equal(86, task.GetItemList(EListType._OneKmk, 86).Single().nCom);
-            Assert.Empty(task.GetItemList(EListType._INTRD));
+            Assert.Empty(task.GetItemList(EListType._InputRD));
 
             task.OCK.Com.Protocol = 1;
             Assert.Empty(task.GetItemList(EListType._AllRD));
