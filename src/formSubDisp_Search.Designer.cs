@@ -127,7 +127,7 @@ namespace JALLEZA
 			this.MinimizeBox = false;
 			this.Name = "formSubDisp_Search";
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.formSubDisp_Search_FormClosing);
-			this.Load += new System.EventHandler(this.formSubDisp_About_Load);
+			this.Load += new System.EventHandler(this.formSubDisp_Search_Load);
 			this.Shown += new System.EventHandler(this.formSubDisp_Search_Shown);
 			this.ResumeLayout(false);
 

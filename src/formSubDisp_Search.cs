@@ -46,7 +46,7 @@ namespace JALLEZA
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void formSubDisp_About_Load(object sender, EventArgs e)
+		private void formSubDisp_Search_Load(object sender, EventArgs e)
 		{
 			_task.searchflg=true;
 			SetComParameter();
