@@ -377,9 +377,9 @@ namespace JALLEZA
             int index = int.Parse(szitem.Substring(0, 1));  //'対象アイテムのインデックス
 
             // szitem needs at least four chars: char 0 is a decimal index, char 1 one hex digit,
-            // chars 2-3 two hex digits. For "2A1F": index 2, nillionsDigit 10, nRemainder 31,
+            // chars 2-3 two hex digits. For "2A1F": index 2, nBlockDigit 10, nRemainder 31,
             // giving nCom 32 and hundredsDigit 9. Shorter input throws from Substring.
-            ushort nillionsDigit = ushort.Parse(szitem.Substring(1, 1), System.Globalization.NumberStyles.HexNumber);  //CF値の101～110
+            ushort nBlockDigit = ushort.Parse(szitem.Substring(1, 1), System.Globalization.NumberStyles.HexNumber);  //CF値の101～110
             ushort nRemainder = // 'CF値の前２桁を取得（16進数変換） 
                  ushort.Parse(szitem.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
 
@@ -390,31 +390,30 @@ namespace JALLEZA
                 case 2:        //'INT  CF値 = ×101 + CF値=03B1 → 0CC3000oCC=CF値+0OC2000
                     tempRW.nCom = (ushort)(nRemainder + 1);       //'MV
 
-                    // The subtraction is cast to ushort, so a nillionsDigit of 0 wraps to 65535
+                    // The subtraction is cast to ushort, so an nBlockDigit of 0 wraps to 65535
                     // instead of going negative.
-                    tempRW.hundredsDigit = (ushort)(nillionsDigit - 1);     //'0
+                    tempRW.hundredsDigit = (ushort)(nBlockDigit - 1);     //'0
                     tempRW.DataNo = 0;
 
                     break;
                 case 3:        //'SEG   CF値 = ×101 + CF値=1AE1 → 1AB000oAB=CF値+0OA0000
                     tempRW.nCom = (ushort)(nRemainder + 33);      //;PV
 
-                    tempRW.hundredsDigit = (ushort)(nillionsDigit - 1);    //;1
+                    tempRW.hundredsDigit = (ushort)(nBlockDigit - 1);    //;1
                     tempRW.DataNo = 0;
 
                     break;
                 case 4:        //'UP CF値 = ×101 +CF値＝2051 → 20500 oO=CF値+0728800
-                    // 045 is decimal 45; C# has no octal literals.
-                    tempRW.nCom = (ushort)(nRemainder + 045);     //SV1 ;サブ
+                    tempRW.nCom = (ushort)(nRemainder + 45);     //SV1 ;サブ
 
-                    tempRW.hundredsDigit = (ushort)(nillionsDigit - 1);     //;2
+                    tempRW.hundredsDigit = (ushort)(nBlockDigit - 1);     //;2
                     tempRW.DataNo = 0;
 
                     break;
                 case 5:        //'DN CF値 = ×101 +CF値＝3331　→ 33600 oO=CF値+0728800
                     tempRW.nCom = (ushort)(nRemainder + 68);    //;サブ
 
-                    tempRW.hundredsDigit = (ushort)(nillionsDigit - 1);      //;3
+                    tempRW.hundredsDigit = (ushort)(nBlockDigit - 1);      //;3
                     tempRW.DataNo = 0;
 
                     break;
