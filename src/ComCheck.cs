@@ -70,9 +70,9 @@ namespace JALLEZA
 
             switch (_task.THTCom.SelectProtocol)
             {
-                case 0:     // STX, address, sub code, read code, item, ETX
+                case OCKP.Protocol.Shinko:     // STX, address, sub code, read code, item, ETX
                     return API.ConvByteToString(0x02) + szAddr + prm.SubCode + prm.ReadCode + szItem + API.ConvByteToString(0x03);
-                case 2:     // ':', the fields, LRC, CR LF
+                case OCKP.Protocol.Modbus_ASCII:     // ':', the fields, LRC, CR LF
                     return ":" + szHex + Lrc(szHex) + "\r\n";
                 default:    // the fields as bytes, CRC
                     string szBytes = new string(Enumerable.Range(0, szHex.Length / 2)
@@ -88,9 +88,9 @@ namespace JALLEZA
         {
             switch (_task.THTCom.SelectProtocol)
             {
-                case 0:     // ACK, address, value
+                case OCKP.Protocol.Shinko:     // ACK, address, value
                     return szRecv.Substring(2, 4);
-                case 2:     // ':', address, function, byte count, value
+                case OCKP.Protocol.Modbus_ASCII:     // ':', address, function, byte count, value
                     return szRecv.Substring(7, 4);
                 default:    // address, function, byte count, value bytes
                     return string.Format("{0:X2}{1:X2}", (int)szRecv[3], (int)szRecv[4]);

@@ -446,7 +446,7 @@ namespace JALLEZA
             // the result OK.
             switch (THTCom.SelectProtocol)
             {
-                case 0:
+                case OCKP.Protocol.Shinko:
                     // Protocol 0 looks at the first char: empty or the byte-27 string means
                     // no response, byte 6 means OK, byte 21 with an error code means an error
                     // reply. Anything else is NG.
@@ -509,7 +509,7 @@ namespace JALLEZA
 
 
                 //'     ===================１台づつ毎検索
-                case 2:
+                case OCKP.Protocol.Modbus_ASCII:
                     // Protocol 2 replies are text. The function code sits at chars 3-4 and, on an
                     // error reply, the error code at chars 5-6.
                     if (szRecv == null || szRecv == "")
@@ -584,7 +584,7 @@ namespace JALLEZA
                     break;
 
                 //'     ===================１台づつILSELFで検索
-                case 3:
+                case OCKP.Protocol.Modbus_RTU:
                     if (szRecv == null || szRecv == "")
                     {
                         wECST = Ecst._NonRespon;
@@ -746,9 +746,9 @@ namespace JALLEZA
                 case EListType._INTRD:
                     switch (OCK.Com.Protocol)
                     {
-                        case 0:
-                        case 2:
-                        case 3:
+                        case OCKP.Protocol.Shinko:
+                        case OCKP.Protocol.Modbus_ASCII:
+                        case OCKP.Protocol.Modbus_RTU:
                             // Read-all covers CF 1-12 in block 0. The stores built by
                             // CreateDictionary have keys for exactly these.
                             for (i = 0; i <= 11; i++)
@@ -766,9 +766,9 @@ namespace JALLEZA
                 case EListType._WRITEALL:
                     switch (OCK.Com.Protocol)
                     {
-                        case 0:
-                        case 2:
-                        case 3:
+                        case OCKP.Protocol.Shinko:
+                        case OCKP.Protocol.Modbus_ASCII:
+                        case OCKP.Protocol.Modbus_RTU:
                             // Write-all covers CF 1-6 only.
                             for (j = 0; j <= 5; j++)
                             {
@@ -1274,21 +1274,21 @@ namespace JALLEZA
             {
                 // Protocol 0 uses single-byte command strings plus a data count "0001" and byte
                 // count "02". Protocols 2 and 3 use two-char text codes.
-                case 0:
+                case OCKP.Protocol.Shinko:
                     OCK.Protcol.SubCode = API.ConvByteToString(0x20);
                     OCK.Protcol.ReadCode = API.ConvByteToString(0x20);
                     OCK.Protcol.WriteCode = API.ConvByteToString(0x50);
                     OCK.Protcol.Datanum = "0001";
                     OCK.Protcol.Bytenum = "02";
                     break;
-                case 2:
+                case OCKP.Protocol.Modbus_ASCII:
                     OCK.Protcol.SubCode = "00";
                     OCK.Protcol.ReadCode = "03";
                     OCK.Protcol.WriteCode = "06";
                     OCK.Protcol.Datanum = "0001";
                     OCK.Protcol.Bytenum = "";
                     break;
-                case 3:
+                case OCKP.Protocol.Modbus_RTU:
                     OCK.Protcol.SubCode = "";
                     OCK.Protcol.ReadCode = "03";
                     OCK.Protcol.WriteCode = "06"; 
@@ -1667,7 +1667,7 @@ namespace JALLEZA
                         pDialog.AllowSelection = false;
                         // The dialog is limited to page 1 because a single screenshot is printed.
                         pDialog.PrinterSettings.MinimumPage = 1;
-                        pDialog.PrinterSettings.MaximumPage = 1;
+                        pDialog.PrinterSettings.MaximumPage = MAX_PAGE_COUNT;
                         pDialog.PrinterSettings.FromPage = 1;
                         pDialog.PrinterSettings.ToPage = 1;
                         pDialog.UseEXDialog = true;
@@ -1825,7 +1825,7 @@ namespace JALLEZA
 
         public string GetEqAddr(int nNo)
         {
-            if(OCK.Com.Protocol == 0)
+            if(OCK.Com.Protocol == OCKP.Protocol.Shinko)
             {
                 // Protocol 0 sends the address as one byte from 0x20 up: unit 1 gives 0x20 and
                 // unit 32 gives 0x3F.
