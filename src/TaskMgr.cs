@@ -1118,11 +1118,11 @@ namespace JALLEZA
                         string szKey = Common.GetDicKey(nCnt, nComInf);
                         // Add throws if a key already exists, so this method can fill the stores
                         // only once per TaskMgr.
-                        DataRD.Add(szKey, Com_Skc[(int)(nComInf)]);
-                        DataDefaut.Add(szKey, Com_Skc[(int)(nComInf)]);
-                        DataTemporary.Add(szKey, Com_Skc[(int)(nComInf)]);
-                        DataCopy.Add(szKey, Com_Skc[(int)(nComInf)]);
-                        DataRead.Add(szKey, Com_Skc[(int)(nComInf)]);
+                        DataRD.Add(szKey, Com_Skc[nComInf]);
+                        DataDefaut.Add(szKey, Com_Skc[nComInf]);
+                        DataTemporary.Add(szKey, Com_Skc[nComInf]);
+                        DataCopy.Add(szKey, Com_Skc[nComInf]);
+                        DataRead.Add(szKey, Com_Skc[nComInf]);
                         DataEmpty.Add(szKey, false);                                
                     }
                 }
@@ -1229,7 +1229,6 @@ namespace JALLEZA
             catch (Exception exc)
             {
                 //例外処理(ポートが無い)
-                String a = exc.Message;
                 // The exception is handed to VB's Err, whose number it sets. Only Err number 8012
                 // triggers the open-and-close retry. Any other exception is caught here and leaves
                 // ComPortHandle as it was.
@@ -1724,8 +1723,7 @@ namespace JALLEZA
             }
             catch (Exception ex)
             {
-                string message = ex.Message;
-                MessageBox.Show(message, MethodBase.GetCurrentMethod().Name);
+                MessageBox.Show(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
         }
 
@@ -1817,9 +1815,7 @@ namespace JALLEZA
             }
             catch (Exception ex)
             {
-                //例外データ格納
-                string message = ex.Message;
-                MessageBox.Show(message, MethodBase.GetCurrentMethod().Name);
+                MessageBox.Show(ex.Message, MethodBase.GetCurrentMethod().Name);
             }
         }
 
