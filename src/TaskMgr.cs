@@ -685,14 +685,14 @@ namespace JALLEZA
         /// <summary>
         /// リードアイテムアイテム一覧を取得
         /// </summary>
-        /// <param name="sznCom">CF値</param>
+        /// <param name="nCom">CF値</param>
         /// <returns>リードアイテム列挙体</returns>
-        public EListType GetEListType(UInt16 sznCom)
+        public EListType GetEListType(UInt16 nCom)
         {
             EListType listType = EListType._AllRD;
 
             // Only these CF values map to group reads; every other value reads a single item.
-            switch (sznCom)
+            switch (nCom)
             {
                 case 86:
                     listType = EListType._InputRD;
@@ -727,9 +727,9 @@ namespace JALLEZA
         /// リードアイテム一覧を取得
         /// </summary>
         /// <param name="type">リードアイテム列挙体</param>
-        /// <param name="sznCom">指定アイテム</param>
+        /// <param name="nCom">指定アイテム</param>
         /// <returns>リードアイテム</returns>
-        public List<ComRWInf> GetItemList(EListType type, UInt16 sznCom = 0)
+        public List<ComRWInf> GetItemList(EListType type, UInt16 nCom = 0)
         {
             // ComRWInf is a struct, so each Add stores a copy and the one local can be reused.
             List<ComRWInf> lstRWInf = new List<ComRWInf>();
@@ -784,7 +784,7 @@ namespace JALLEZA
                 case EListType._OneKmk:
                     RWInf.hundredsDigit = 0; //ブロック番号 0 - 31
                     RWInf.DataNo = 0;      //[追加アイテム](0- ※　複数データ→[CF値の項目数]-1を入力。　例. PV 15～16 → データ数＝１番地(データ数0)　
-                    RWInf.nCom = sznCom;
+                    RWInf.nCom = nCom;
 
                     lstRWInf.Add(RWInf);
 
