@@ -1140,13 +1140,13 @@ namespace JALLEZA
         public bool ComHandleChk()
         {
             //シリアルポートに使用可能なポートを問い合わせ
-            string st_path = _systemXML.Paramater.CommPort;
+            string szPort = _systemXML.Paramater.CommPort;
             // The configured port must match a system port name exactly, including case.
             string[] COM_PORTS = System.IO.Ports.SerialPort.GetPortNames();
-            foreach (string idx in COM_PORTS.ToList())
+            foreach (string szPortName in COM_PORTS.ToList())
             {
                 //変数とハードウェア側のポートが一致するかチェック
-                if (st_path == idx)
+                if (szPort == szPortName)
                 {
                     //存在したらTrueを返す
                     return true;
