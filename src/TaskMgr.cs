@@ -1699,10 +1699,9 @@ namespace JALLEZA
                         }
                     }
 
-                    // The copy and page counters restart before the preview and before each
-                    // rendering of the document (the preview's, and the print from its window), and
-                    // doc_PrintPage counts from them.
-                    _copyNumber = 1;
+                    // The copy and page counters restart before each rendering of the document
+                    // (the preview's, and the print from its window), and doc_PrintPage counts
+                    // from them.
                     doc.BeginPrint += (s, ev) => { _copyNumber = 1; _pageNumber = doc.PrinterSettings.FromPage; };
                     doc.PrintPage += doc_PrintPage;
 
